@@ -1,0 +1,75 @@
+// Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour and coroutines.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject _gameObject;
+
+        public GameObject gameObject { get { return _gameObject; } internal set { _gameObject = value; } }
+        public Transform transform { get { return _gameObject?.transform; } }
+        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
+        public override string name { get { return _gameObject != null ? _gameObject.name : base.name; } set { if (_gameObject != null) _gameObject.name = value; else base.name = value; } }
+
+        public Component GetComponent(System.Type type) { return gameObject.GetComponent(type); }
+        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
+    }
+
+    public class Behaviour : Component
+    {
+        bool _enabled = true;
+        internal bool awoken, started, live;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set { if (_enabled == value) return; _enabled = value; if (_gameObject != null) Engine.Refresh(_gameObject); }
+        }
+
+        public bool isActiveAndEnabled { get { return live; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
+
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
+        internal object waitFor;
+        internal float resumeTime;
+        internal int resumeFrame;
+        internal bool stopped, done;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1f : 0f; } }
+        public bool allowSceneActivation = true;
+    }
+}
