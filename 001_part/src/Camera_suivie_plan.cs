@@ -19,6 +19,8 @@ public class Camera_suivie_plan : MonoBehaviour
 		// An object tagged "truck_main" must exist at Awake and carry a Rigidbody.
 		Target = GameObject.FindWithTag("truck_main").transform;
 		Truck = Target.GetComponent<Rigidbody>();
+		cam = GetComponent<Camera>();
+		startSize = cam.orthographicSize;
 	}
 
 	public void Update()

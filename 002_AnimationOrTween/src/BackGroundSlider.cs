@@ -20,8 +20,8 @@ public class BackGroundSlider : MonoBehaviour {
 
     void Start()
     {
-        // The value -2 marks a slider that should change its picture on the first Update.
-        if (_currentBackGround != -2)
+        // At -1 no picture is shown yet: the chrono starts full so the first one comes at once.
+        if (_currentBackGround != -1)
         {
             _chrono += Time.deltaTime;
         }

@@ -1278,7 +1278,7 @@ public class Computations : MonoBehaviour {
 			RaceManager.Instance.HideMainCanvas(true);
 			
 			// choix du controle
-			if(RaceManager.Instance.Control.Value == EControlValue.Touch) {
+			if(RaceManager.Instance.Control.Value == EControl.Simple) {
 				OptionsScreen.transform.Find("Control").Find("pictoFleche").gameObject.active = true;
 				OptionsScreen.transform.Find("Control").Find("pictoGyro").gameObject.active = false;
 			} else {
@@ -1327,7 +1327,7 @@ public class Computations : MonoBehaviour {
 		RaceManager.Instance.ChangeControl();
 		
 		// choix du controle
-		if(RaceManager.Instance.Control.Value == EControlValue.Touch) {
+		if(RaceManager.Instance.Control.Value == EControl.Simple) {
 			OptionsScreen.transform.Find("Control").Find("pictoFleche").gameObject.active = true;
 			OptionsScreen.transform.Find("Control").Find("pictoGyro").gameObject.active = false;
 		} else {
