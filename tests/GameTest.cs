@@ -1,0 +1,40 @@
+// Every test starts from a fresh engine stand-in and the game's static state as at launch.
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        Host.Reset();
+        SetStatic(typeof(rates), "_ratesList", null);
+        rates.currentParcours = 0;
+        rates.currentEtape = 0;
+        Lang.lang = LangId.OO;
+        Sound.isON = true;
+        CustomTruck.trailerModel = 0;
+        Facebook.Unity.FB.LogOut();
+        System.Environment.SetEnvironmentVariable("SCORES_URL", null);
+    }
+
+    protected static void SetStatic(Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
+    }
+
+    /// <summary>An NGUI click: the host sends OnClick to the button.</summary>
+    protected static void Click(GameObject button) { button.SendMessage("OnClick"); }
+
+    /// <summary>The first scene, with the menu built when LoadManager loads it.</summary>
+    protected static MenusManager StartGame()
+    {
+        Host.SceneBuilder = name => { if (name == "Menus_Principaux") Scenes.Menu(); };
+        Scenes.FirstScene();
+        Host.Step(2);
+        return UnityEngine.Object.FindObjectOfType<MenusManager>();
+    }
+}
