@@ -35,14 +35,13 @@ public class BackGroundSlider : MonoBehaviour {
     {       
             if (_chrono > intervalle)
             {
+                _chrono = 0;
+                // Stops the chrono until both fade-ins finish, so the interval counts from
+                // when the new picture is fully shown.
+                _hasToChange = false;
                 // At -1 no picture is shown yet, so there is nothing to fade out.
                 if (_currentBackGround != -1) //pas la premiere image
                 {
-                    _chrono = 0;
-                    // Stops the chrono until both fade-ins finish, so the interval counts from
-                    // when the new picture is fully shown.
-                    _hasToChange = false;
-
                     _tween = Backgrounds[_currentBackGround].GetComponent<TweenColor>();
                     _tween.callWhenFinished = "OnFadeOut";
                     _tween.duration = duration;

@@ -548,6 +548,8 @@ public class RaceManager : Singleton<RaceManager>
     public void Restart()
     {
         _isPlaying = false;
+        _startCountdown = new EventData<float> { Value = 4 };
+        _startCountdown.OnValueChanged += _startCountdown_OnValueChanged;
         ResetRace();
         if (!string.IsNullOrEmpty(_currentRace))
         {

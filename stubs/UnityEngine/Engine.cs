@@ -16,6 +16,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<KeyValuePair<string, AsyncOperation>> loads = new List<KeyValuePair<string, AsyncOperation>>();
         internal static readonly List<bool> loadAdditive = new List<bool>();
+        internal static readonly List<Object> destroyLater = new List<Object>();
 
         /// <summary>Above zero while the engine runs a script: Awake is then immediate, as in
         /// Unity. Objects the host builds wake up together at the next frame.</summary>
@@ -134,6 +135,12 @@ namespace UnityEngine
             foreach (Behaviour b in Live()) if (b.live) Call(b, "LateUpdate");
             RunCoroutines(false);
             RunCoroutines(true);
+            while (destroyLater.Count > 0)
+            {
+                Object o = destroyLater[0];
+                destroyLater.RemoveAt(0);
+                Object.Destroy(o);
+            }
             Input.mouseDown = false;
         }
 

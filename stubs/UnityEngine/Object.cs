@@ -35,6 +35,8 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (obj == null) return;
+            // As in Unity, what game code destroys stays until the end of the frame.
+            if (Engine.dispatchDepth > 0) { Engine.destroyLater.Add(obj); return; }
             if (obj is GameObject go) Engine.DestroyGameObject(go);
             else if (obj is Component c) Engine.DestroyComponent(c);
             else obj.destroyed = true;
