@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected GameTest()
     {
@@ -19,6 +19,21 @@ public abstract class GameTest
         CustomTruck.trailerModel = 0;
         Facebook.Unity.FB.LogOut();
         System.Environment.SetEnvironmentVariable("SCORES_URL", null);
+        SetStatic(typeof(EventManager), "alertBigFeu", false);
+        SetStatic(typeof(TrafficCreator), "_lastSpawnTime", 0f);
+        // The virtual axes are static, as in the engine: none left from another test.
+        UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.UnRegisterVirtualAxis("Horizontal");
+        UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.UnRegisterVirtualAxis("Vertical");
+    }
+
+    /// <summary>No script failed on the way.</summary>
+    public virtual void Dispose() { Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception") || l.StartsWith("Error")); }
+
+    /// <summary>The objects the first scene keeps across scenes, without its LoadManager.</summary>
+    public static void KeptObjects()
+    {
+        Scenes.FirstScene();
+        UnityEngine.Object.Destroy(GameObject.Find("LoadManager"));
     }
 
     protected static void SetStatic(Type type, string field, object value)

@@ -80,15 +80,7 @@ public class RaceScene
         Child(ia, "AudioSimplyfied");
         Host.Register("MKR-IA", ia);
 
-        // Kept from the first scene.
-        GameObject localization = Child(null, "_Localization");
-        localization.AddComponent<Lang>();
-        localization.AddComponent<Localization>();
-        Add<DataManager>(null, "DataManager");
-        GameObject sound = Child(null, "Sound");
-        sound.AddComponent<AudioListener>();
-        sound.AddComponent<AudioSource>();
-        sound.AddComponent<Sound>();
+        GameTest.KeptObjects();
 
         RaceScene s = new RaceScene();
         PlaySound play = Add<PlaySound>(null, "PlaySound");

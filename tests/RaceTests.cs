@@ -6,13 +6,6 @@ using Xunit;
 
 public class RaceTests : GameTest
 {
-    public RaceTests()
-    {
-        // The virtual axes are static, as in the engine: none left from another test.
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Horizontal");
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Vertical");
-    }
-
     [Fact]
     public void J25_CheckpointRaceFromDescriptionToEndScreen()
     {

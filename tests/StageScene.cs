@@ -25,8 +25,7 @@ public class StageScene
     /// it again.</summary>
     public static StageScene Load(int route, int stage, float length = 200)
     {
-        FirstScene();
-        UnityEngine.Object.Destroy(GameObject.Find("LoadManager"));
+        GameTest.KeptObjects();
         Host.SceneBuilder = name => { if (name == rates.ConcatParcoursEtapes()) new StageScene(route, stage, length); };
         return new StageScene(route, stage, length);
     }

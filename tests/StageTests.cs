@@ -7,17 +7,9 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-public class StageTests : GameTest, IDisposable
+public class StageTests : GameTest
 {
-    public void Dispose() { Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception") || l.StartsWith("Error")); }
-
     const string A = StageScene.Alerts, Score = "ResultsScreen/Score/";
-
-    public StageTests()
-    {
-        SetStatic(typeof(EventManager), "alertBigFeu", false);
-        SetStatic(typeof(TrafficCreator), "_lastSpawnTime", 0f);
-    }
 
     static string Texture(StageScene s, string path) { return s[path].GetComponent<UITexture>().material.mainTexture.name; }
     static string Key(StageScene s, string path) { return s[path].GetComponent<UILocalize>().key; }
