@@ -49,7 +49,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void J25_OptionsCameraSwitchAndRestart()
+    public void RaceOptionsCameraSwitchAndRestart()
     {
         RaceScene s = RaceScene.Build(1, Race.EGameType.Checkpoint);
         s.Go();

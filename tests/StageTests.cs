@@ -144,7 +144,7 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void J17_ATriggerReasonShowsItsFailure()
+    public void TriggerReasonShowsItsFailure()
     {
         StageScene s = StageScene.Load(2, 1);
         s.Begin();
@@ -253,7 +253,7 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void J19_TrafficLightCyclesAndItsAlertFollows()
+    public void TrafficLightCyclesAndItsAlertFollows()
     {
         StageScene s = StageScene.Load(1, 2);
         LightSwitcher light = StageScene.TrafficLight(0, 150);
@@ -298,7 +298,7 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void J20_FollowingCarsKeepTheirGapAndStopAtARedLightOrFourSecondsAtAStop()
+    public void FollowingCarsKeepTheirGapAndStopAtARedLightOrFourSecondsAtAStop()
     {
         StageScene s = StageScene.Load(1, 2);
         LightSwitcher light = StageScene.TrafficLight(10, 40);
@@ -464,7 +464,7 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void J24_SigningInFromTheSharePopupSharesAndShowsTheRanking()
+    public void SigningInFromTheSharePopupSharesAndShowsTheRanking()
     {
         ScoreServer server = new ScoreServer();
         try
@@ -489,7 +489,7 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void J24_SignedInPlayerPublishesOnFacebookAndAFailedSendShowsTheError()
+    public void SignedInPlayerPublishesOnFacebookAndAFailedSendShowsTheError()
     {
         ScoreServer server = new ScoreServer();
         try
