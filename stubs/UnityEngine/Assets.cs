@@ -22,7 +22,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public Texture mainTexture;
         public Material() { }
-        public Material(Material source) { color = source.color; mainTexture = source.mainTexture; name = source.name; }
     }
 
     public class AudioClip : Object { }
@@ -53,7 +52,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
 
         /// <summary>A unit box at the object's place, scaled with it.</summary>
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
@@ -64,7 +62,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic;
         public float aspect = 16f / 9f;
         public int pixelWidth = 1280, pixelHeight = 720;
 
@@ -91,8 +88,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
-        public float volume = 1;
+        public bool loop, mute;
 
         public bool isPlaying { get; private set; }
 

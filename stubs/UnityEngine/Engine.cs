@@ -132,7 +132,6 @@ namespace UnityEngine
                 Time.inFixedStep = false;
             }
             foreach (Behaviour b in Live()) if (b.live) Call(b, "Update");
-            foreach (Behaviour b in Live()) if (b.live) Call(b, "LateUpdate");
             RunCoroutines(false);
             RunCoroutines(true);
             while (destroyLater.Count > 0)
@@ -159,11 +158,6 @@ namespace UnityEngine
             Advance(c);
             if (!c.done) coroutines.Add(c);
             return c;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in coroutines) if (c.owner == (object)owner) c.stopped = true;
         }
 
         static void Advance(Coroutine c)

@@ -9,8 +9,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public class Object
     {
         string _name;
@@ -158,7 +156,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false); }
         public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value); }
 
         /// <summary>An active object by name, or by a "root/child" path.</summary>
         public static GameObject Find(string name)
@@ -181,7 +178,5 @@ namespace UnityEngine
         {
             return Engine.objects.FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
         }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
         FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public class Rigidbody : Component
     {
         Vector3 _velocity, _force;
@@ -23,9 +21,6 @@ namespace UnityEngine
 
         public float mass = 1;
         public float drag;
-        public float angularDrag = 0.05f;
-        public bool useGravity = true;
-        public Vector3 angularVelocity;
         public Vector3 centerOfMass;
         public RigidbodyConstraints constraints;
 
@@ -36,18 +31,7 @@ namespace UnityEngine
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: _force += force / mass; break;
-                case ForceMode.Acceleration: _force += force; break;
-                case ForceMode.Impulse: _velocity += force / mass; break;
-                default: _velocity += force; break;
-            }
-        }
+        public void AddForce(Vector3 force) { _force += force / mass; }
 
         internal void Step(float dt)
         {
@@ -66,7 +50,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public Rigidbody attachedRigidbody
         {
@@ -100,7 +83,7 @@ namespace UnityEngine
     {
         public float radius = 0.5f, suspensionDistance = 0.3f, motorTorque, brakeTorque;
         public JointSpring suspensionSpring;
-        public WheelFrictionCurve forwardFriction, sidewaysFriction;
+        public WheelFrictionCurve forwardFriction;
 
         public void GetWorldPose(out Vector3 pos, out Quaternion quat)
         {

@@ -19,7 +19,7 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : _deltaTime; } }
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Menu }
+    public enum KeyCode { None, Menu }
 
     public static class Input
     {
@@ -87,8 +87,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Print(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Engine.Print("Warning: " + message); }
-        public static void LogError(object message) { Engine.Print("Error: " + message); }
     }
 }
 
