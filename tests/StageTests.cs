@@ -14,6 +14,7 @@ public class StageTests : GameTest
     static string Texture(StageScene s, string path) { return s[path].GetComponent<UITexture>().material.mainTexture.name; }
     static string Key(StageScene s, string path) { return s[path].GetComponent<UILocalize>().key; }
     static bool On(StageScene s, string path) { return s[path].GetComponent<UISprite>().enabled; }
+    static Color Paint(StageScene s) { return s.Truck.transform.Find("truck_main/SpriteTruckMainCarrosserie").GetComponent<UISprite>().color; }
     static void Lose(StageScene s, GravasBehavior gravas) { gravas.SendMessage("OnCollisionEnter", new Collision(s.Road)); }
 
     static int Stars(StageScene s)
@@ -26,12 +27,14 @@ public class StageTests : GameTest
     [Fact]
     public void J14_IntroShowsTutorialThenStartScreenThenStarts()
     {
+        PlayerPrefs.SetFloat("TruckTColorR", 1);
         StageScene s = StageScene.Load(1, 1);
         GameObject jammed = Scenes.Child(Scenes.Child(null, "TrafficJam"), "Car", false);
         Host.Step();
         Assert.True(s.Shown("TutoScreen") && s.Shown("TutoScreen/Bandeau/Consumption"));
         Assert.False(s.Shown("StartScreen") || s.Shown("TutoScreen/Bandeau/Gravas"));
         Assert.Equal("Tuto-T", Texture(s, "TutoScreen/background"));
+        Assert.True(Paint(s) == Color.red);
         Assert.Equal(0, Time.timeScale);
 
         s.Click("TutoScreen/ButtonOK");
@@ -58,6 +61,7 @@ public class StageTests : GameTest
         Assert.True(s.Shown("StartScreen"));
         Assert.Equal("Construction", Key(s, "StartScreen/Titre/Texte"));
         Assert.Equal("TruckC250", Key(s, "StartScreen/TruckName"));
+        Assert.True(Paint(s) == Color.white);
         Assert.Equal("descriptif_construction_C250", Texture(s, "StartScreen/Picture"));
     }
 
