@@ -14,6 +14,14 @@ public class StageTests : GameTest
     static string Texture(StageScene s, string path) { return s[path].GetComponent<UITexture>().material.mainTexture.name; }
     static string Key(StageScene s, string path) { return s[path].GetComponent<UILocalize>().key; }
     static bool On(StageScene s, string path) { return s[path].GetComponent<UISprite>().enabled; }
+    /// <summary>What a delivery zone's trigger does: 30 m ahead, the delivery alert.</summary>
+    static void EnterDeliveryZone()
+    {
+        EventManager.Target = Scenes.Child(null, "Zone").transform;
+        EventManager.Target.position = new Vector3(0, 0, 30);
+        EventManager.DisplayEventBig(EventMessage.AlertDelivery);
+    }
+
     static Color Paint(StageScene s) { return s.Truck.transform.Find("truck_main/SpriteTruckMainCarrosserie").GetComponent<UISprite>().color; }
     static void Lose(StageScene s, GravasBehavior gravas) { gravas.SendMessage("OnCollisionEnter", new Collision(s.Road)); }
 
@@ -187,9 +195,7 @@ public class StageTests : GameTest
     {
         StageScene s = StageScene.Load(2, 2);
         s.Begin();
-        EventManager.Target = Scenes.Child(null, "Zone").transform;
-        EventManager.Target.position = new Vector3(0, 0, 30);
-        EventManager.DisplayEventBig(EventMessage.AlertDelivery);
+        EnterDeliveryZone();
         Assert.True(s.Shown(A + "AlertesBig/AlerteDelivery") && s.Computations.IsDelivery);
         Host.StepSeconds(3.1f);
         Assert.True(s.Shown(A + "BadGoodPoints/LivraisonSuccess"));
@@ -211,9 +217,7 @@ public class StageTests : GameTest
     {
         StageScene s = StageScene.Load(2, 3);
         s.Begin();
-        EventManager.Target = Scenes.Child(null, "Zone").transform;
-        EventManager.Target.position = new Vector3(0, 0, 30);
-        EventManager.DisplayEventBig(EventMessage.AlertDelivery);
+        EnterDeliveryZone();
         Host.StepSeconds(2);
         Assert.True(s.Shown(A + "SpinnerLivraison"));
         s.Body.velocity = new Vector3(0, 0, 1);

@@ -14,8 +14,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<KeyValuePair<string, AsyncOperation>> loads = new List<KeyValuePair<string, AsyncOperation>>();
-        internal static readonly List<bool> loadAdditive = new List<bool>();
+        internal static readonly List<(string name, bool additive, AsyncOperation op)> loads = new List<(string, bool, AsyncOperation)>();
         internal static readonly List<Object> destroyLater = new List<Object>();
 
         /// <summary>Above zero while the engine runs a script: Awake is then immediate, as in
@@ -293,8 +292,7 @@ namespace UnityEngine
         internal static AsyncOperation Load(string name, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();
-            loads.Add(new KeyValuePair<string, AsyncOperation>(name, op));
-            loadAdditive.Add(mode == LoadSceneMode.Additive);
+            loads.Add((name, mode == LoadSceneMode.Additive, op));
             return op;
         }
 
@@ -302,21 +300,19 @@ namespace UnityEngine
         {
             while (loads.Count > 0)
             {
-                KeyValuePair<string, AsyncOperation> load = loads[0];
-                bool additive = loadAdditive[0];
+                var (name, additive, op) = loads[0];
                 loads.RemoveAt(0);
-                loadAdditive.RemoveAt(0);
                 if (!additive)
                     foreach (GameObject go in objects.ToArray())
                         if (!go.destroyed && go.transform.parent == null && !go.keptOnLoad) DestroyGameObject(go);
-                Print("[scene] " + (additive ? "adding " : "loading ") + load.Key);
-                Host.LoadedScenes.Add(load.Key);
+                Print("[scene] " + (additive ? "adding " : "loading ") + name);
+                Host.LoadedScenes.Add(name);
                 int depth = dispatchDepth;
                 dispatchDepth = 0;
-                try { Host.SceneBuilder?.Invoke(load.Key); }
+                try { Host.SceneBuilder?.Invoke(name); }
                 finally { dispatchDepth = depth; }
                 AwakenPending();
-                load.Value.isDone = true;
+                op.isDone = true;
             }
         }
     }

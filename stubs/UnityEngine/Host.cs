@@ -61,7 +61,6 @@ namespace UnityEngine
             Engine.objects.Clear();
             Engine.coroutines.Clear();
             Engine.loads.Clear();
-            Engine.loadAdditive.Clear();
             Engine.dispatchDepth = 0;
             Resources.assets.Clear();
             PlayerPrefs.DeleteAll();

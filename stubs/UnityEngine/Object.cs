@@ -88,13 +88,9 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            bool rect = components.Contains(typeof(RectTransform));
-            Transform t = rect ? new RectTransform() : new Transform();
-            t.gameObject = this;
-            this.components.Add(t);
+            this.components.Add(new Transform { gameObject = this });
             Engine.objects.Add(this);
-            foreach (Type type in components)
-                if (type != typeof(RectTransform) && type != typeof(Transform)) AddComponent(type);
+            foreach (Type type in components) AddComponent(type);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
