@@ -453,11 +453,10 @@ public class StageTests : GameTest
             UILabel nickname = s["Popups/Pseudo/input/texte"].GetComponent<UILabel>();
             Assert.Equal("Pseudo", nickname.text); // the placeholder, for NoName
             s.Click("Popups/Pseudo/ButtonOK");
-            Assert.True(s.Shown("Popups/ScoreNom"));
-            s["Popups/ScoreNom"].SetActive(false);
+            Assert.True(s.Shown("Popups/ScoreNom") && s.Shown("Popups/Pseudo"));
             nickname.text = "";
             s.Click("Popups/Pseudo/ButtonOK");
-            Assert.True(s.Shown("Popups/ScoreNom"));
+            Assert.True(s.Shown("Popups/Pseudo")); // still asks for a name
             nickname.text = "Bob";
             s.Click("Popups/Pseudo/ButtonOK");
             Assert.False(s.Shown("Popups/Pseudo"));
@@ -480,11 +479,14 @@ public class StageTests : GameTest
             StageScene s = Finished(server);
             s.Click(Score + "BoutonPartager");
             s.Click("Popups/Pseudo/ButtonFB");
+            bool? sent = null;
+            ConnectionManager.SendDataFromServerEvent answer = ConnectionManager.instance.SendDataFromServer;
+            ConnectionManager.instance.SendDataFromServer = ok => { sent = ok; answer(ok); };
             StageScene.Until(() => s.Shown("Popups/ScorePartager"));
             Assert.Equal(Environment.UserName, DataManager.instance.playerName);
-            s["Popups/ScorePartager"].SetActive(false);
-            StageScene.Until(() => s.Shown("Popups/ScorePartager"), 10); // the server's answer
-            Assert.True(s.Shown("ResultsScreen/ButtonDefier"));
+            StageScene.Until(() => sent != null, 10); // the server's answer
+            Assert.True(sent == true && s.Shown("Popups/ScorePartager") && s.Shown("ResultsScreen/ButtonDefier"));
+            Assert.False(s.Shown("Popups/Erreur internet"));
 
             s.Click(Score + "ButtonClassement");
             Assert.True(s.Shown("Popups/Classement/Spinner"));

@@ -147,8 +147,7 @@ public class ConnectionManager : MonoBehaviour {
 		form["user"] = _serverUser;
 		form["password"] = _serverPassword;
 		Task<string> request = Post(_serverURI, form);
-		while (!request.IsCompleted)
-			yield return null;
+		do yield return null; while (!request.IsCompleted);
 		if (request.IsFaulted)
 			Debug.Log("Score server: " + request.Exception.InnerException.Message);
 		done(request.IsCompletedSuccessfully ? request.Result : null);
