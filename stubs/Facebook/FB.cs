@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace Facebook.Unity {
-	public enum HttpMethod { GET, POST }
+	public enum HttpMethod { GET }
 
 	public class AccessToken {
 		public static AccessToken CurrentAccessToken { get; internal set; }
@@ -14,9 +14,7 @@ namespace Facebook.Unity {
 		public List<string> Permissions = new List<string>();
 	}
 
-	public class LoginResult {
-		public AccessToken AccessToken;
-	}
+	public class LoginResult { }
 
 	public class GraphResult {
 		public string Error;
@@ -44,7 +42,7 @@ namespace Facebook.Unity {
 				if (!AccessToken.CurrentAccessToken.Permissions.Contains(permission))
 					AccessToken.CurrentAccessToken.Permissions.Add(permission);
 			if (callback != null)
-				callback(new LoginResult { AccessToken = AccessToken.CurrentAccessToken });
+				callback(new LoginResult());
 		}
 
 		public static void LogOut() {
@@ -57,7 +55,7 @@ namespace Facebook.Unity {
 			if (!IsLoggedIn)
 				result.Error = "not signed in";
 			else if (query.StartsWith("/me/picture"))
-				result.Texture = new Texture2D(50, 50);
+				result.Texture = new Texture2D();
 			else if (query.StartsWith("/me"))
 				result.ResultDictionary = new Dictionary<string, object> { { "name", Environment.UserName } };
 			else

@@ -20,8 +20,6 @@ public class ScoreServer {
 	HttpListener listener;
 	string user, password;
 
-	public string Url { get; private set; }
-
 	/// <summary>Starts listening on the port (0 takes a free one) and returns the address.</summary>
 	public string Start(int port, string user, string password) {
 		if (port == 0) {
@@ -32,12 +30,12 @@ public class ScoreServer {
 		}
 		this.user = user;
 		this.password = password;
-		Url = "http://127.0.0.1:" + port + "/";
+		string url = "http://127.0.0.1:" + port + "/";
 		listener = new HttpListener();
-		listener.Prefixes.Add(Url);
+		listener.Prefixes.Add(url);
 		listener.Start();
 		new Thread(Serve) { IsBackground = true }.Start();
-		return Url;
+		return url;
 	}
 
 	public void Stop() {

@@ -5,15 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-        public int width = 1, height = 1;
-    }
+    public class Texture : Object { }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
+    public class Texture2D : Texture { }
 
     public class Sprite : Object { }
 
@@ -38,14 +32,12 @@ namespace UnityEngine
             Object blank = null;
             if (type == typeof(AudioClip) || (type == typeof(Object) && path.StartsWith("Sounds/"))) blank = new AudioClip();
             else if (type == typeof(Sprite)) blank = new Sprite();
-            else if (type == typeof(Object) || typeof(Texture).IsAssignableFrom(type)) blank = new Texture2D(1, 1);
+            else if (type == typeof(Object) || typeof(Texture).IsAssignableFrom(type)) blank = new Texture2D();
             if (blank != null) blank.name = path;
             return blank;
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
     }
 
     public class Renderer : Component

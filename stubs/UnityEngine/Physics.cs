@@ -6,13 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum RigidbodyConstraints
-    {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-    }
+    public enum RigidbodyConstraints { None, FreezeAll }
 
     public class Rigidbody : Component
     {
@@ -29,7 +23,6 @@ namespace UnityEngine
         public bool isKinematic { get { return _isKinematic; } set { _isKinematic = value; if (value) _velocity = Vector3.zero; } }
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         public void AddForce(Vector3 force) { _force += force / mass; }
 
@@ -40,9 +33,7 @@ namespace UnityEngine
             if (_isKinematic) return;
             _velocity += accel * dt;
             _velocity *= Mathf.Max(0, 1 - drag * dt);
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) _velocity.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) _velocity.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) _velocity.z = 0;
+            if (constraints == RigidbodyConstraints.FreezeAll) _velocity = Vector3.zero;
             transform.position += _velocity * dt;
         }
     }
@@ -74,7 +65,7 @@ namespace UnityEngine
         }
     }
 
-    public struct JointSpring { public float spring, damper, targetPosition; }
+    public struct JointSpring { public float spring, damper; }
 
     public struct WheelFrictionCurve { public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness; }
 
@@ -96,7 +87,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Vector3 point;
 
         /// <summary>The hit body's transform, or the collider's when it has no Rigidbody.</summary>
         public Transform transform
@@ -110,8 +100,6 @@ namespace UnityEngine
         public Collision(Collider collider) { this.collider = collider; }
         public Collider collider { get; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics
@@ -149,7 +137,7 @@ namespace UnityEngine
                 }
                 if (miss || tMin >= best) continue;
                 best = tMin;
-                hitInfo = new RaycastHit { collider = box, distance = tMin, point = origin + d * tMin };
+                hitInfo = new RaycastHit { collider = box, distance = tMin };
             }
             return hitInfo.collider != null;
         }
