@@ -41,8 +41,12 @@ public abstract class GameTest : IDisposable
         type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
     }
 
-    /// <summary>An NGUI click: the host sends OnClick to the button.</summary>
-    protected static void Click(GameObject button) { button.SendMessage("OnClick"); }
+    /// <summary>An NGUI click: the host sends OnClick to a shown button, unless its collider is off.</summary>
+    protected static void Click(GameObject button)
+    {
+        BoxCollider collider = button.GetComponent<BoxCollider>();
+        if (button.activeInHierarchy && (collider == null || collider.enabled)) button.SendMessage("OnClick");
+    }
 
     /// <summary>The first scene, with the menu built when LoadManager loads it.</summary>
     protected static MenusManager StartGame()

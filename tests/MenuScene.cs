@@ -23,6 +23,13 @@ public abstract class MenuTest : GameTest
         return menu;
     }
 
+    /// <summary>The progress a player has when those stages are open, saved as the game saves it.</summary>
+    protected static void SavedProgress(params int[] open)
+    {
+        foreach (int stage in open) rates.GetEtapeByName(stage).activation = true;
+        rates.SaveEtapes();
+    }
+
     /// <summary>An object of the menu's UI root by path, inactive ones too.</summary>
     protected static GameObject Ui(string path)
     {
@@ -35,7 +42,7 @@ public abstract class MenuTest : GameTest
     protected static void OpenPanel(int panel)
     {
         Click(Ui("MenuPrincipal/BtnAnchor/ButtonPlay"));
-        Host.Step();
+        Host.Step(2);
         Click(Ui("MenuParcours/Parcours" + panel));
         Host.Step(2);
     }

@@ -69,8 +69,8 @@ public class MenuTests : MenuTest
         {
             Click(Ui("MenuParcours/Parcours" + panel));
             Host.Step(2);
-            Assert.True(Shown("MenuEtapes" + panel + "/Etape" + Scenes.PanelRoutes[panel - 1] + "_1"));
-            Click(Ui("MenuEtapes" + panel + "/ButtonBack"));
+            Assert.Equal(panel <= 2, Shown("MenuEtapes" + panel + "/Etape" + Scenes.PanelRoutes[panel - 1] + "_1"));
+            if (panel <= 2) Click(Ui("MenuEtapes" + panel + "/ButtonBack"));
             Host.Step();
             Assert.True(Shown("MenuParcours") && !Shown("MenuEtapes" + panel));
         }
@@ -163,6 +163,7 @@ public class MenuTests : MenuTest
     [Fact]
     public void J05_StageButtonLaunchesTheLevelThroughTheInterstitial()
     {
+        SavedProgress(103, 105, 302);
         Play();
         OpenPanel(3);
         Click(Ui("MenuEtapes3/Etape3_2"));
@@ -226,6 +227,7 @@ public class MenuTests : MenuTest
     [Fact]
     public void J07_TruckPaintFadesValidatesAndReopens()
     {
+        SavedProgress(102);
         Play();
         OpenPanel(2);
         Click(Ui("MenuEtapes2/ButtonCustom"));
@@ -284,6 +286,7 @@ public class MenuTests : MenuTest
     [Fact]
     public void J09_ControlButtonFlipsTheModeAndItsIcon()
     {
+        SavedProgress(105);
         Play();
         OpenPanel(5);
         Assert.True(Shown("MenuEtapes5/Control/pictoFleche") && !Shown("MenuEtapes5/Control/pictoGyro"));

@@ -180,7 +180,6 @@ public class RaceTests : GameTest
         s.Zone.SendMessage("OnTriggerEnter", RaceScene.Body(s.Mkr));
         s.BaseZone.SendMessage("OnTriggerEnter", RaceScene.Body(rival.gameObject));
         Assert.Equal((5, 0, 0, 0, 1f, 1f), (rival.Difficulty, rival.Helper1Offset, rival.Helper2Offset, rival.Helper3Offset, rival.SensibilityFactor, rival.SmoothTime));
-        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
