@@ -227,7 +227,9 @@ public class MenuTests : MenuTest
     [Fact]
     public void J07_TruckPaintFadesValidatesAndReopens()
     {
-        SavedProgress(102);
+        SavedProgress(102, 105);
+        PlayerPrefs.SetFloat("TruckDColorB", 1);
+        PlayerPrefs.SetFloat("TruckDColorR", 0);
         Play();
         OpenPanel(2);
         Click(Ui("MenuEtapes2/ButtonCustom"));
@@ -251,6 +253,23 @@ public class MenuTests : MenuTest
         Click(Ui("MenuEtapes2/ButtonCustom"));
         Host.Step();
         Assert.True(Color.red == truck.color);
+
+        // Route 5 paints the distribution truck: validating its restored colour keeps it, a swatch
+        // is saved under its keys.
+        Click(Ui("Custom/ButtonBack"));
+        Click(Ui("MenuEtapes2/ButtonBack"));
+        Host.Step(2);
+        Click(Ui("MenuParcours/Parcours5"));
+        Click(Ui("MenuEtapes5/ButtonCustom"));
+        Host.Step();
+        Assert.True(Color.blue == Ui("Custom/Trucks/ColoredSprite_distribution").GetComponent<UISprite>().color);
+        Click(Ui("Custom/ButtonValidate"));
+        Assert.Equal(new[] { 0f, 0f, 1f }, new[] { "R", "G", "B" }.Select(c => PlayerPrefs.GetFloat("TruckDColor" + c)));
+        Click(Ui("MenuEtapes5/ButtonCustom"));
+        Host.Step();
+        Click(Ui("Custom/Color2"));
+        Click(Ui("Custom/ButtonValidate"));
+        Assert.Equal(new[] { 0f, 1f, 0f }, new[] { "R", "G", "B" }.Select(c => PlayerPrefs.GetFloat("TruckDColor" + c)));
     }
 
     [Fact]
@@ -353,6 +372,12 @@ public class MenuTests : MenuTest
         Assert.Equal(new[] { 0f, 0f, 1f, 1f }, Alphas(slider));
         Host.StepSeconds(7);
         Assert.Equal(new[] { 1f, 1f, 0f, 0f }, Alphas(slider));
+
+        // The marker -2 set on a slider also shows its first picture at once.
+        BackGroundSlider marked = Scenes.Slideshow(null, "BackGround2", 2);
+        marked._currentBackGround = -2;
+        Host.StepSeconds(1.1f);
+        Assert.Equal(new[] { 1f, 1f, 0f, 0f }, Alphas(marked));
     }
 
     static float[] Alphas(BackGroundSlider slider)

@@ -20,13 +20,15 @@ public class BackGroundSlider : MonoBehaviour {
 
     void Start()
     {
-        // At -1 no picture is shown yet: the chrono starts full so the first one comes at once.
-        if (_currentBackGround != -1)
+        // At -1, or the marker -2, no picture is shown yet: the chrono starts full so the first
+        // one comes at once.
+        if (_currentBackGround >= 0)
         {
             _chrono += Time.deltaTime;
         }
         else//sinon on changera l'image de fond au premier passage dans "update"
         {
+            _currentBackGround = -1;
             _chrono += intervalle;
         }           
     }

@@ -393,6 +393,8 @@ public class MenusManager : MonoBehaviour {
 							}
 							break;
 					}
+					// Validate without a swatch keeps the colour shown.
+					TruckColor = _TruckSprite.color;
 
 				} else if (isEtape != 0){
 	
@@ -480,6 +482,7 @@ public class MenusManager : MonoBehaviour {
 				key = "TruckCColor";
 				break;
 			case 4:
+			default:
 				key = "TruckDColor";
 				break;
 		}
