@@ -32,6 +32,7 @@ public class RaceTests : GameTest
         Assert.InRange(left, 17, 18.5f);
         Assert.Equal((int)left + " s", s.TimeLeft.text);
 
+        RaceScene.Hit(1, RaceScene.At<BoxCollider>(new GameObject("Rival"), "Body")); // another vehicle first
         RaceScene.Hit(1, RaceScene.Body(s.Mkr));
         Assert.Equal(left + 10, s.Manager.TimeLeft);
         RaceScene.Hit(2, RaceScene.Body(s.Mkr));
@@ -83,6 +84,34 @@ public class RaceTests : GameTest
     }
 
     [Fact]
+    public void RestartStopsTheRaceLeftBehindAndTheCarDrivesAgainAfterAFinish()
+    {
+        RaceScene s = RaceScene.Build(1, Race.EGameType.Checkpoint);
+        s.Click();
+        s.Click();
+        Host.StepSeconds(1);
+        s.Manager.SendMessage("Restart"); // during the countdown
+        Host.StepSeconds(4);
+        Assert.Equal((1f, 20f), (s.Description.alpha, s.Manager.TimeLeft));
+
+        s.Go();
+        RaceScene.Hit(2, RaceScene.Body(s.Mkr));
+        s.Manager.SendMessage("Restart"); // before the end screen
+        Host.StepSeconds(3.1f);
+        Assert.False(s.Screen("ResultsScreen").activeSelf);
+        Assert.True(s.Mkr.activeSelf);
+
+        s.Go();
+        RaceScene.Hit(2, RaceScene.Body(s.Mkr));
+        Host.StepSeconds(3.1f);
+        Assert.True(s.Screen("ResultsScreen").activeSelf);
+        s.Manager.SendMessage("Restart"); // from the end screen
+        s.Go();
+        Host.StepSeconds(1);
+        Assert.Equal("2 km/h", s.Speed.text);
+    }
+
+    [Fact]
     public void RivalRacePlacesTheGridShowsThePlaceAndGivesStarsByPlace()
     {
         RaceScene s = RaceScene.Build(2, Race.EGameType.IA, 3, 5, 7);
@@ -98,6 +127,8 @@ public class RaceTests : GameTest
         Assert.Equal("4/4", s.Position.text);
         RaceScene.Hit(2, RaceScene.Body(rivals[0].gameObject));
         RaceScene.Hit(2, RaceScene.Body(s.Mkr));
+        RaceScene.Hit(2, RaceScene.Body(rivals[1].gameObject)); // a rival after the player is braked
+        Assert.False(rivals[1].enabled);
         Host.StepSeconds(3.1f);
         Assert.Equal("2/4", s.Results("Results/Position/Text").GetComponent<UILabel>().text);
         Assert.Equal((true, false), (s.Results("Stars/Star2").GetComponent<UISprite>().enabled, s.Results("Stars/Star3").GetComponent<UISprite>().enabled));

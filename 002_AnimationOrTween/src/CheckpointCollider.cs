@@ -34,17 +34,18 @@ public class CheckpointCollider : MonoBehaviour
         {
             return;
         }
+        _isPlayer = false;
         if (other.transform.parent.name == "MKR")
         {
             _isPlayer = true;
         }
 
-        // The player counts once per checkpoint, except on the last one. _isPlayer stays true once
-        // set, so later non-player hits are reported as the player.
+        // The player counts once per checkpoint, except on the last one; other vehicles every time.
         if (_alreadyCollide && _isPlayer && !_isLastCheckpoint)
             return;
 
-        _alreadyCollide = true;
+        if (_isPlayer)
+            _alreadyCollide = true;
 
         if (OnCollision != null)
             OnCollision(this, _isPlayer, other);

@@ -133,6 +133,7 @@ public class RaceManager : Singleton<RaceManager>
 
     VehicleController _vehicleController;
     Rigidbody _mkrMainRigidbody;
+    float _mkrDrag;
     Coroutine _resetVehicleIfOutOfRoadCor;
     bool _isReadyToPlay;
     AxisTouchButton[] _atb;
@@ -184,6 +185,7 @@ public class RaceManager : Singleton<RaceManager>
 
         _vehicleController = _mkrGo.GetComponent<VehicleController>();
         _mkrMainRigidbody = _mkrGo.GetComponent<Rigidbody>();
+        _mkrDrag = _mkrMainRigidbody.drag;
         _countdownText.gameObject.SetActive(false);
 
 
@@ -410,6 +412,9 @@ public class RaceManager : Singleton<RaceManager>
         _mkrGo.transform.localEulerAngles = _race.StartRotation;
         // The player stays frozen until the accelerator is pressed after "GO !".
         _mkrMainRigidbody.constraints = RigidbodyConstraints.FreezeAll;
+        // After a finish, the car gets back the drag and the input StopRace took.
+        _mkrMainRigidbody.drag = _mkrDrag;
+        _mkrGo.GetComponent<VehicleCrossPlatformInput>().enabled = true;
         _mkrAudios.Add(_mkrGo.transform.Find("Audio").gameObject);
 
         if (_race.GameType == Race.EGameType.IA)
@@ -548,6 +553,8 @@ public class RaceManager : Singleton<RaceManager>
     public void Restart()
     {
         _isPlaying = false;
+        // The countdown or end screen of the race left behind must not run on into the new one.
+        StopAllCoroutines();
         _startCountdown = new EventData<float> { Value = 4 };
         _startCountdown.OnValueChanged += _startCountdown_OnValueChanged;
         ResetRace();
@@ -821,9 +828,9 @@ public class RaceManager : Singleton<RaceManager>
 
        
 
-        // The player car is destroyed here; it is assigned in the inspector, so Restart would then
-        // use a destroyed object.
-        Destroy(_mkrGo);
+        // The player car is only hidden: it is assigned in the inspector, and Restart and Play use
+        // it again.
+        _mkrGo.SetActive(false);
 
         StopResetVehicle();
     }
