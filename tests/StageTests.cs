@@ -191,6 +191,18 @@ public class StageTests : GameTest
     }
 
     [Fact]
+    public void AFailureJustBeforeTheEndStillFailsTheStage()
+    {
+        StageScene s = StageScene.Load(1, 2, 100);
+        s.Begin();
+        s.Body.velocity = new Vector3(0, 0, 26); // over the limit: the failure comes at 78 m
+        StageScene.Until(() => s.Shown("ResultScreenFailed") || s.Shown("ResultsScreen"));
+        Assert.True(s.Shown("ResultScreenFailed/FailureSpeed"));
+        Assert.False(s.Shown("ResultsScreen") || rates.GetEtapeByName(103).activation);
+        Assert.Equal(0, rates.GetEtapeByName(102).rate);
+    }
+
+    [Fact]
     public void J18_StoppingInADeliveryZoneDeliversAndDrivingThroughFails()
     {
         StageScene s = StageScene.Load(2, 2);

@@ -625,7 +625,7 @@ public class Computations : MonoBehaviour {
 	{
 		remainingKm = Mathf.Round(parcoursEnd.position.z - truckRB.position.z) / 1000;
 		// Reaching or passing the end stops the chrono and freezes the truck, so the rating runs
-		// from this frame's totals.
+		// from this frame's totals; a failure not yet shown fails the stage instead.
 		if(remainingKm <= 0) {
 			Debug.Log("no more km to do");
 			startChrono = false;
@@ -637,7 +637,10 @@ public class Computations : MonoBehaviour {
 			// Average speed in km/h: 12 km in 600 s gives 12 / (600 / 3600) = 72.
 			globalSpeedMoy = globalDistanceKm/(totalChrono / 3600);
 			
-			ComputeRate();
+			if(nbFailure > 0)
+				ShowResultFailedScreen();
+			else
+				ComputeRate();
 		} else {
 			uiRemainingKm.GetComponent<UILabel>().text = remainingKm + "";
 		}
@@ -1112,8 +1115,8 @@ public class Computations : MonoBehaviour {
 			ConnectionManager.instance.GetScores("5",rates.currentParcours*100+rates.currentEtape);			
 			PopUps.transform.Find("Classement").gameObject.SetActive(true);	
 			
-			// Hides Score1, Score3 and Score5 while the spinner waits for the scores.
-			for (int i = 1; i <= 5; i += 2){				
+			// Hides Score1 to Score5 while the spinner waits for the scores.
+			for (int i = 1; i <= 5; i++){				
 				GameObject _labels = PopUps.transform.Find("Classement").Find("score").Find("Score" + i).gameObject;
 				_labels.SetActive(false);
 			}
@@ -1142,8 +1145,10 @@ public class Computations : MonoBehaviour {
 		PopUps.transform.Find("Classement").Find("score").Find("Score4").gameObject.GetComponent<UILabel>().text = string.Empty;
 		PopUps.transform.Find("Classement").Find("score").Find("Score5").gameObject.GetComponent<UILabel>().text = string.Empty;
 		// Expects a JSON object whose "data" list holds entries with "name" and "score"; they fill
-		// labels Score1, Score2 and so on in order.
+		// labels Score1, Score2 and so on in order. Text that is not JSON leaves them empty.
 		var dict = Facebook.MiniJSON.Json.Deserialize(s) as Dictionary<string,object>;
+		if (dict == null)
+			return;
 		var data = dict["data"] as List<object>;
 		var cnt = 1;
 		
