@@ -311,6 +311,7 @@ public class EventManager : MonoBehaviour
                 }
                 else
                 {
+                    alertBigFeu = true;
                     AlertesBig.SetActiveRecursively(false);
                     AlertesBig.active = true;
                     AlerteFeuRouge.active = true;
@@ -350,6 +351,7 @@ public class EventManager : MonoBehaviour
                 }
                 else
                 {
+                    alertBigFeu = true;
                     AlertesBig.SetActiveRecursively(false);
                     AlertesBig.active = true;
                     AlerteFeuVert.active = true;
@@ -390,6 +392,7 @@ public class EventManager : MonoBehaviour
                 }
                 else
                 {
+                    alertBigFeu = true;
                     AlertesBig.SetActiveRecursively(false);
                     AlertesBig.active = true;
                     AlerteFeuOrange.active = true;

@@ -167,7 +167,6 @@ public class Lang : MonoBehaviour
         idsEn.Add("LEVEL 2"); idsFr.Add("NIVEAU 2"); idsDe.Add(""); idsIt.Add(""); idsEs.Add("");
         idsEn.Add("LEVEL 3"); idsFr.Add("NIVEAU 3"); idsDe.Add(""); idsIt.Add(""); idsEs.Add("");
         idsEn.Add("LEVEL 4"); idsFr.Add("NIVEAU 4"); idsDe.Add(""); idsIt.Add(""); idsEs.Add("");
-        idsEs.Add("");
         idsEn.Add("LEVEL 5"); idsFr.Add("NIVEAU 5"); idsDe.Add(""); idsIt.Add(""); idsEs.Add("");
     }
 

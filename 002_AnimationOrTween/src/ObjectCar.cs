@@ -436,6 +436,8 @@ public class ObjectCar : MonoBehaviour
             // nearby traffic.
             if (Physics.Raycast(_rayTransform.position, _rayTransform.TransformDirection(Vector3.right) , out hit, 75f, _carLayer)) 
             {
+                // Only a car raises the danger; any other hit clears it.
+                isInDanger = false;
                 if (hit.collider.transform.parent != null)
                 {
                     if (hit.collider.transform.parent.gameObject.GetComponent<ObjectCar>() != null)
@@ -659,8 +661,12 @@ public class ObjectCar : MonoBehaviour
                     return -1f;
                 }                
             }
-            // The stop timer is cleared only when the hit is neither a light trigger nor a stop
-            // trigger.
+            // The stop timer is cleared when the hit is neither a light trigger nor a stop trigger,
+            // or when nothing is ahead.
+            _stopTimer = 0f;
+        }
+        else
+        {
             _stopTimer = 0f;
         }
         return -1f;
