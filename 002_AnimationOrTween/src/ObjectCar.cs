@@ -332,6 +332,9 @@ public class ObjectCar : MonoBehaviour
         foreach (Transform  wheelTransform in _rearWheels)
         {
             _wheels[counter] = SetupWheel(wheelTransform);
+            JointSpring rearSpring = _wheels[counter].collider.suspensionSpring;
+            rearSpring.spring = _suspensionSpringRear;
+            _wheels[counter].collider.suspensionSpring = rearSpring;
             counter++;
         }
     }
@@ -349,8 +352,7 @@ public class ObjectCar : MonoBehaviour
 
         wheelCollider.suspensionDistance = _suspensionRange;
          JointSpring jSpring = wheelCollider.suspensionSpring;
-         // The front spring value is used for every wheel; _suspensionSpringRear is never applied
-         // here.
+         // The front spring value is set here; SetupWheelColliders gives rear wheels _suspensionSpringRear.
          jSpring.spring = _suspensionSpringFront;
          jSpring.damper = _suspensionDamper;
          wheelCollider.suspensionSpring = jSpring;
