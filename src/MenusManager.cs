@@ -58,7 +58,6 @@ public class MenusManager : MonoBehaviour {
 	
 	void Awake () {
 
-		string check = PlayerPrefs.GetString("Rates");
 		_TruckCarrosserieMaterial = new UITexture();
 		
 		dataManager = GameObject.Find ("DataManager").GetComponent<DataManager>();

@@ -720,7 +720,6 @@ public class ObjectCar : MonoBehaviour
     void ApplyThrottle()    
     {        
         float force = 0;
-        float velocity = 0f;
 
         // Positive throttle uses _maxPower and negative uses _maxBrakeForce; both scale with mass.
         // Sign(0) is 1 in Unity.

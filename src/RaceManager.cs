@@ -151,16 +151,12 @@ public class RaceManager : Singleton<RaceManager>
 
         _switchButton.onClick.AddListener(() =>
         {
-            // This value is assigned but never read; only the camera mode toggles.
-            var value = "Outside";
-
             if (_vcc.mode == VehicleCameraController.Mode.AttachTo)
             { 
                _vcc.mode = VehicleCameraController.Mode.SmoothFollow;
             }
             else
             {
-                value = "Inside";
                 _vcc.mode = VehicleCameraController.Mode.AttachTo;
             }
         });
@@ -367,14 +363,11 @@ public class RaceManager : Singleton<RaceManager>
         }
     }
 
-    /// <summary>
-    /// Despite its name, the parameter is the enabled state: true turns the buttons on.
-    /// </summary>
-    void EnableLeftRightBtn(bool disable) {
+    void EnableLeftRightBtn(bool enable) {
         
         foreach (var item in _atb)
         {
-            item.enabled = disable;
+            item.enabled = enable;
         }
     }
 
